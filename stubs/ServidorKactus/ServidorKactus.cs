@@ -1,7 +1,8 @@
 // Stand-in del servidor de aplicaciones Kactus (el host detrás de IKNmLinomWCF), que no se reconstruye aquí.
 // No es un servidor de nómina: sin base de datos ni reglas de nómina. Cada operación responde con lo que
 // recibió, marcado con la operación, el usuario y la empresa de la sesión. Las respuestas de tipo object
-// van como texto: el ServiceKnownType(object[]) de la operación no alcanza al valor de retorno en Mono.
+// van como texto: el ServiceKnownType(object[]) de la operación no alcanza al valor de retorno en Mono; y Mono
+// solo envía el mensaje de una FaultException con IncludeExceptionDetailInFaults.
 using System;
 using System.Threading;
 using System.ServiceModel;
@@ -9,7 +10,7 @@ using KNmLinomBD.ServiceReference;
 
 namespace ServidorKactus
 {
-	[ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession)]
+	[ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession, IncludeExceptionDetailInFaults = true)]
 	public class Servidor : IKNmLinomWCF
 	{
 		private object g_usuario;
@@ -47,7 +48,7 @@ namespace ServidorKactus
 
 		private static string Texto(object[] pDatos)
 		{
-			return string.Join("|", Array.ConvertAll<object, string>(pDatos, Convert.ToString));
+			return string.Join("|", Array.ConvertAll<object, string>(pDatos, _dato => _dato == null ? "null" : _dato.ToString()));
 		}
 
 		private int Responde(string pOperacion, object[] pDataIn, out object[] pDataOut, out string pStError)
