@@ -7,7 +7,7 @@ namespace KNmLinomBD
 	[Guid("60ECB511-79D3-4582-98E0-88F80A0B601D"), ComVisible(true)]
 	public interface IKNmLinom
 	{
-		void Set_Appserver(string valueA, string valueB);
+		void Set_Appserver(string pStServidor, string pStPuerto);
 
 		int ProgramLogin(Object p_data_in, out Object p_data_out, out string p_txtError);
 		int Generic(object pDataIN, out object pDataOUT);

@@ -16,8 +16,8 @@ namespace KNmLinomBD
         private object g_data_out;
         private string g_Txterror;
 
-        private string g_valueA;
-        private string g_valueB;
+        private string g_Servidor;
+        private string g_Puerto;
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData) 
 			{
@@ -689,16 +689,16 @@ namespace KNmLinomBD
 
        private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_Servidor, g_Puerto);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
                 throw new COMException(g_Txterror);
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string pStServidor, string pStPuerto)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            com = new KactusDiscovery.ServiceWrapper<KNmLinomBD.ServiceReference.IKNmLinomWCF>(valueA, valueB).Channel;
+            g_Servidor = pStServidor;
+            g_Puerto = pStPuerto;
+            com = new KactusDiscovery.ServiceWrapper<KNmLinomBD.ServiceReference.IKNmLinomWCF>(pStServidor, pStPuerto).Channel;
         }
 
         private void OnChannelFaulted(Object sender, System.EventArgs e)
