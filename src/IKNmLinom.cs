@@ -1,5 +1,4 @@
 using System;
-using KNmLinomBD;
 using System.Runtime.InteropServices;
 
 namespace KNmLinomBD

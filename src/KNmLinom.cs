@@ -3,14 +3,13 @@ using System.Runtime.InteropServices;
 using KactusDiscovery;
 using System.ServiceModel;
 using KNmLinomBD.ServiceReference;
-using KNmLinomBD;
 
 namespace KNmLinomBD
 {
 	[Guid("3E15661C-731F-43D5-BC61-3AC04B26F219"), ClassInterface(ClassInterfaceType.AutoDual), ComVisible(true), ProgId("KNmLinomBD.KNmLinom")]
     public class KNmLinom : IKNmLinom, Midas.IAppServer, IDisposable
     {
-		private KNmLinomBD.ServiceReference.IKNmLinomWCF com;
+		private IKNmLinomWCF com;
 		private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
         private object g_data_in;
         private object g_data_out;
@@ -413,8 +412,7 @@ namespace KNmLinomBD
 			   {
 					object[] pDataIN1 = (object[])pDataIN;
 	
-					int result = com.GenerarRMT(pDataIN: pDataIN1);
-					return result;
+					return com.GenerarRMT(pDataIN: pDataIN1);
 			   }
 				catch(FaultException _Ex)
 				{
@@ -698,7 +696,7 @@ namespace KNmLinomBD
         {
             g_Servidor = pStServidor;
             g_Puerto = pStPuerto;
-            com = new KactusDiscovery.ServiceWrapper<KNmLinomBD.ServiceReference.IKNmLinomWCF>(pStServidor, pStPuerto).Channel;
+            com = new ServiceWrapper<IKNmLinomWCF>(pStServidor, pStPuerto).Channel;
         }
 
         private void OnChannelFaulted(Object sender, System.EventArgs e)
